@@ -47,6 +47,14 @@ namespace TallaVik
                 // Only the online branch sends anything; offline runs send no report.
                 data.NetworkStatus = 0;
 
+                data.Ram = new Ram().GetRam();
+                data.Partition = new Partition().GetPartition();
+                data.Cpu = new Cpu().GetCPU();
+                data.Osversion = new OsVersion().GetOsInfo();
+                data.Maj = new MaJ().ThereIsMaj();
+                data.prip = new PRIP().Private_IP();
+                data.puip = new PUIP().Public_IP();
+
                 // FILL DATA
                 GetData getData = new GetData()
                 {
@@ -79,6 +87,11 @@ namespace TallaVik
                     var result = client.PostAsync("", content).Result;
 
                     Console.Write(result.Content.ReadAsStringAsync().Result);
+                }
+
+                if (data.Maj > 0)
+                {
+                    new WindowsUpdater().Update();
                 }
             }
             

@@ -11,8 +11,7 @@ namespace TallaVik.Plugins
             try
             {
 
-                // The verbatim string keeps doubled backslashes in the path.
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
+                RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
 
                 // Only logs, so the next line throws on a null key and the catch returns an empty
                 // string.

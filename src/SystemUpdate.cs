@@ -74,7 +74,7 @@ namespace TallaVik
 
 
                 // PUSH DATA
-                var content = new StringContent(JsonSerializer.Serialize(getData), Encoding.UTF8, "application/x-www-form-urlencoded");
+                var content = new StringContent(JsonSerializer.Serialize(getData), Encoding.UTF8, "application/json");
 
                 // A new client per run; the blocking .Result calls make Update wait for the server
                 // reply.

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -96,20 +97,27 @@ namespace TallaVik.Tests
             try
             {
                 WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                string[] seen = { "203.0.113.7", "2001:db8::7" };
                 Task serving = Task.Run(() =>
                 {
-                    using (TcpClient client = proxy.AcceptTcpClient())
+                    foreach (string address in seen)
                     {
-                        NetworkStream stream = client.GetStream();
-                        StreamReader reader = new StreamReader(stream);
-                        while (reader.ReadLine() != "") { }
-                        byte[] answer = Encoding.ASCII.GetBytes(
-                            "HTTP/1.1 200 OK\r\nContent-Length: 12\r\nConnection: close\r\n\r\n203.0.113.7\n");
-                        stream.Write(answer, 0, answer.Length);
+                        using (TcpClient client = proxy.AcceptTcpClient())
+                        {
+                            NetworkStream stream = client.GetStream();
+                            StreamReader reader = new StreamReader(stream);
+                            while (reader.ReadLine() != "") { }
+                            byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: "
+                                + (address.Length + 1) + "\r\nConnection: close\r\n\r\n" + address + "\n");
+                            stream.Write(answer, 0, answer.Length);
+                        }
                     }
                 });
 
-                Assert.Equal("203.0.113.7", new PUIP().Public_IP());
+                foreach (string address in seen)
+                {
+                    Assert.Equal(address, new PUIP().Public_IP());
+                }
                 serving.Wait(10000);
 
                 proxy.Stop();
@@ -119,6 +127,28 @@ namespace TallaVik.Tests
             {
                 proxy.Stop();
                 WebRequest.DefaultWebProxy = saved;
+            }
+        }
+
+        [Fact]
+        public void WindowsUpdaterReadsPowerShellsLongOutputToTheEnd()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "loud-powershell");
+            string script = Path.Combine(folder, "powershell.exe");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(script, "#!/bin/sh\nhead -c 200000 /dev/zero\nhead -c 200000 /dev/zero >&2\n");
+            Process.Start("chmod", "+x " + script).WaitForExit();
+            try
+            {
+                Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + path);
+
+                Assert.True(Task.Run(() => new WindowsUpdater().Update()).Wait(30000), "Update hangs");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(folder, true);
             }
         }
 

@@ -62,6 +62,7 @@ namespace TallaVik.Tests
                 run.Wait(60000);
 
                 Assert.Equal("/api/update", context.Request.Url.AbsolutePath);
+                Assert.StartsWith("application/json", context.Request.ContentType);
                 JsonElement report = JsonDocument.Parse(body).RootElement;
                 Assert.Equal(Environment.MachineName, report.GetProperty("Hostname").GetString());
                 Assert.Equal("0", report.GetProperty("NetworkStatus").GetString());

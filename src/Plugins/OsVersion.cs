@@ -28,8 +28,8 @@ namespace TallaVik.Plugins
                     if (ProductName != null)
                     {
                         // Format is "ProductName> DisplayVersion", e.g. "X> Y"; a missing
-                        // DisplayVersion throws and leaves the result empty.
-                        os_data = ProductName.ToString() + "> " + DisplayVersion.ToString();
+                        // DisplayVersion leaves "X> ".
+                        os_data = ProductName.ToString() + "> " + DisplayVersion;
                     }
                     else
                     {

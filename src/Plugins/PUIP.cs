@@ -12,10 +12,10 @@ namespace TallaVik.Plugins
             string address = "";
             try
             {
-                // The text fetched from the service is used as a host name, and the URI parser
-                // returns only its host part.
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + new WebClient().DownloadString("http://icanhazip.com/").Replace("/r\n", ""));
-                address = request.Address.Host;
+                // The text fetched from the service, trimmed, is used as a host name (UriBuilder
+                // brackets an IPv6 address), and the URI parser returns only its host part.
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new UriBuilder("http", new WebClient().DownloadString("http://icanhazip.com/").Trim()).Uri);
+                address = request.Address.DnsSafeHost;
             }
             catch (Exception e)
             {

@@ -44,17 +44,21 @@ namespace TallaVik.Plugins
 
                 //output and error are the same stream
                 ProcessInfo.RedirectStandardOutput = true;
-                // Nothing reads these streams, so a large output could fill the pipe and stall
-                // WaitForExit.
+                // Both streams are read to the end below, so a large output cannot fill the pipe
+                // and stall WaitForExit.
                 ProcessInfo.RedirectStandardError = true;
 
-                // Any launch or wait failure is swallowed and leaves no trace.
+                // Any launch or wait failure is logged.
                 Process = Process.Start(ProcessInfo);
+                Process.BeginOutputReadLine();
+                Process.BeginErrorReadLine();
                 Process.WaitForExit();
+                Process.Dispose();
             }
             catch (Exception ex)
             {
                 //any error that can happen
+                Console.WriteLine("Error->" + ex.Message);
             }
         }
     }

@@ -12,24 +12,22 @@ namespace TallaVik.Plugins
         /// </summary>
         public string Private_IP()
         {
-            string PrivateIPAdress = "";
-
             // Resolves this host's own name, not a remote one.
-            IPHostEntry HosyEntry = Dns.GetHostEntry((Dns.GetHostName()));
+            IPHostEntry hostEntry = Dns.GetHostEntry(Dns.GetHostName());
 
-            if (HosyEntry.AddressList.Length > 0)
+            if (hostEntry.AddressList.Length > 0)
             {
-                foreach (IPAddress ip in HosyEntry.AddressList)
+                foreach (IPAddress ip in hostEntry.AddressList)
                 {
                     // Returns the first IPv4 address in resolver order; IPv6 is skipped, and none
                     // gives "".
                     if (ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
-                        return PrivateIPAdress = ip.ToString();
+                        return ip.ToString();
                     }
                 }
             }
-            return PrivateIPAdress;
+            return "";
 
         }
     }

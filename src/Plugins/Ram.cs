@@ -13,10 +13,10 @@ namespace TallaVik.Plugins
 
         private static int GetTotalMemoryInMiB()
         {
-            ManagementObjectSearcher win32OperatingSystem = 
+            ManagementObjectSearcher computerSystemSearcher = 
             new ManagementObjectSearcher(new SelectQuery("Win32_ComputerSystem"));
 
-            ManagementObjectCollection memoryObjectCollection = win32OperatingSystem.Get();
+            ManagementObjectCollection memoryObjectCollection = computerSystemSearcher.Get();
 
             // Reads only the first result.
             foreach (ManagementObject item in memoryObjectCollection)

@@ -14,9 +14,9 @@ namespace TallaVik.Plugins
         public string action()
         {
             // Starts at 0; overwritten by the API's out parameter.
-            int test = 0;
+            int description = 0;
 
-            if (InternetGetConnectedState(out test, 0))
+            if (InternetGetConnectedState(out description, 0))
             {
                 return ("Connected");
 

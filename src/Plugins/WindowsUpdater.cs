@@ -25,8 +25,8 @@ namespace TallaVik.Plugins
         {
             try
             {
-                ProcessStartInfo ProcessInfo;
-                Process Process;
+                ProcessStartInfo processInfo;
+                Process process;
                 // IgnoreReboot leaves any restart for later; -Force installs the module without a
                 // prompt.
                 string command = "Install-Module PSWindowsUpdate -Force; Import-Module PSWindowsUpdate; Install-WindowsUpdate -AcceptAll -IgnoreReboot; exit; exit";
@@ -36,24 +36,23 @@ namespace TallaVik.Plugins
                 var base64Command = Convert.ToBase64String(buffers);
 
 
-                ProcessInfo = new ProcessStartInfo("powershell.exe", $"-EncodedCommand {base64Command}");
+                processInfo = new ProcessStartInfo("powershell.exe", $"-EncodedCommand {base64Command}");
 
-                ProcessInfo.CreateNoWindow = false;
+                processInfo.CreateNoWindow = false;
                 // Must be false for the redirections below to take effect.
-                ProcessInfo.UseShellExecute = false;
+                processInfo.UseShellExecute = false;
 
-                //output and error are the same stream
-                ProcessInfo.RedirectStandardOutput = true;
+                processInfo.RedirectStandardOutput = true;
                 // Both streams are read to the end below, so a large output cannot fill the pipe
                 // and stall WaitForExit.
-                ProcessInfo.RedirectStandardError = true;
+                processInfo.RedirectStandardError = true;
 
                 // Any launch or wait failure is logged.
-                Process = Process.Start(ProcessInfo);
-                Process.BeginOutputReadLine();
-                Process.BeginErrorReadLine();
-                Process.WaitForExit();
-                Process.Dispose();
+                process = Process.Start(processInfo);
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                process.WaitForExit();
+                process.Dispose();
             }
             catch (Exception ex)
             {

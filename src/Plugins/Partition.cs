@@ -10,12 +10,12 @@ namespace TallaVik.Plugins
         {
             List<List<string>> finDisk = new List<List<string>>();
             // Drive letter of the module's path, upper-cased; the loop skips that drive.
-            string filesystem =
+            string programDrive =
                         GetType().Module.FullyQualifiedName.Substring(0, 1).ToUpper();
             string[] disks = Directory.GetLogicalDrives();
             foreach (string disk in disks)
             {
-                if (!disk.StartsWith(filesystem))
+                if (!disk.StartsWith(programDrive))
                 {
                     // An unreadable drive, such as an empty removable one, adds a "-" entry so the
                     // list still lists it.

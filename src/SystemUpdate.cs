@@ -35,10 +35,9 @@ namespace TallaVik
 
             // if is no connected at internet -> data.NetworkStatus = 1 and data.prip/puip = ""
             // else is connected at internet -> data.NetworkStatus = 0
-            int nstatus = DATA.InternetGetConnectedState(out int description, 0) ? 1 : 0;
-            // The API returns true when connected, so nstatus 0 means offline and is reported as
+            // The API returns true when connected, so false means offline and is reported as
             // NetworkStatus 1.
-            if(nstatus == 0)
+            if(!DATA.InternetGetConnectedState(out int description, 0))
             {
                 data.NetworkStatus = 1;
             }
